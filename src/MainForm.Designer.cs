@@ -41,7 +41,7 @@ namespace beldadex
             this.labelValue = new Label { Name = "labelValue", AutoSize = true, Font = new Font(this.Font.FontFamily, 24F) };
             this.labelInfo = new Label { Name = "labelInfo", AutoSize = true };
             this.labelStatus = new Label { Name = "labelStatus", AutoSize = true };
-            this.comboUnit010 = new ComboBox { Name = "comboUnit010", DropDownStyle = ComboBoxStyle.DropDownList, Width = 120 };
+            this.comboUnit010 = new ComboBox { Name = "comboUnit010", Width = 120, DropDownStyle = ComboBoxStyle.DropDownList };
             this.comboUnit010.Items.AddRange(Item.UNIT_ITEM_010);
             this.comboUnit010.SelectedIndexChanged += new System.EventHandler(this.comboUnit_SelectedIndexChanged);
             this.comboUnit020 = new ComboBox { Name = "comboUnit020", Width = 120, DropDownStyle = ComboBoxStyle.DropDownList };
