@@ -114,7 +114,8 @@ namespace beldadex
         }
 
         /// <summary>
-        /// The value passes through ToString, so a non-string item comes back as its text form.
+        /// The value passes through ToString, so a non-string item comes back as its text form; with
+        /// no selection the empty string is returned.
         /// </summary>
         public static string GetSelectedItem(ComboBox control)
         {
@@ -128,7 +129,7 @@ namespace beldadex
                 }
             } catch (Exception e) {
             }
-            return result.ToString();
+            return (result ?? "").ToString();
         }
 
         /// <summary>

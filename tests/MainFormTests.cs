@@ -61,5 +61,13 @@ namespace beldadex
                 Assert.Equal("12.3456mA", Find<Label>(form, "labelValue").Text);
             });
         }
+
+        [Fact]
+        public void SelectedItemOfAnEmptySelectionIsEmpty()
+        {
+            using (ComboBox box = new ComboBox()) {
+                Assert.Equal("", Common.GetSelectedItem(box));
+            }
+        }
     }
 }
