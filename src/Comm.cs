@@ -1,17 +1,7 @@
 namespace beldadex
 {
     using System;
-    using System.Windows.Forms;
-    using System.CodeDom.Compiler;
-    using System.Windows;
     using System.IO.Ports;
-    using System.IO.IsolatedStorage;
-    using System.Runtime.CompilerServices;
-    using System.Resources;
-    using System.Net.Sockets;
-    using System.Xml.Serialization;
-
-
 
     using Modbus.Device;
     

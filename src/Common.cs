@@ -2,18 +2,7 @@ namespace beldadex
 {
     using System;
     using System.Windows.Forms;
-    using System.CodeDom.Compiler;
-    using System.Windows;
-    using System.IO.Ports;
-    using System.IO.IsolatedStorage;
-    using System.Runtime.CompilerServices;
-    using System.Runtime.InteropServices;
-    using System.Resources;
-    using System.Net.Sockets;
-    using System.Xml.Serialization;
     using System.Drawing;
-
-
 
     /// <summary>
     /// Cross-thread helpers for form controls: each call marshals to the UI thread when needed and

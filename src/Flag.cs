@@ -1,17 +1,5 @@
 namespace beldadex
 {
-    using System.CodeDom.Compiler;
-    using System.Windows;
-    using System.IO.Ports;
-    using System.IO.IsolatedStorage;
-    using System.Runtime.CompilerServices;
-    using System.Resources;
-    using System.Net.Sockets;
-    using System.Windows.Forms;
-    using System.Xml.Serialization;
-
-
-
     /// <summary>
     /// Decodes the device status word bit by bit; bits 8, 11, 14 and 15 are not read. For example
     /// 0x0024 sets Stable (bit 5) and OK (bit 2).

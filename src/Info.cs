@@ -1,18 +1,6 @@
 namespace beldadex
 {
     using System;
-    using System.CodeDom.Compiler;
-    using System.ComponentModel;
-    using System.Windows;
-    using System.IO.Ports;
-    using System.IO.IsolatedStorage;
-    using System.Runtime.CompilerServices;
-    using System.Resources;
-    using System.Net.Sockets;
-    using System.Windows.Forms;
-    using System.Xml.Serialization;
-
-
 
     /// <summary>
     /// Device identity read from two registers starting at 0x2000: category, then model.

@@ -1,19 +1,6 @@
 namespace beldadex
 {
     using System;
-    using System.CodeDom.Compiler;
-    using System.ComponentModel;
-    using System.Windows;
-    using System.IO.Ports;
-    using System.IO.IsolatedStorage;
-    using System.Runtime.CompilerServices;
-    using System.Resources;
-    using System.Net.Sockets;
-    using System.Windows.Forms;
-    using System.Xml.Serialization;
-    using System.Drawing;
-
-
 
     /// <summary>
     /// One polled reading block of 13 registers starting at address 0; the unit tables are indexed
