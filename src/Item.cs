@@ -91,7 +91,7 @@ namespace beldadex
         /// </summary>
         public string GetTemp()
         {
-            return String.Format("{0:#.0}", (double)Math.Round(Temp / 2.0, 1, MidpointRounding.AwayFromZero));
+            return String.Format("{0:#.0}", Math.Round(Temp / 2.0, 1, MidpointRounding.AwayFromZero));
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace beldadex
                     return UNIT_INDEX_1XX;
                 }
             }
-            return 0;
+            return UNIT_INDEX_01X;
         }
 
         /// <summary>
